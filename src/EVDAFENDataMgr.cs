@@ -35,8 +35,8 @@ namespace DALTAFEN
         }
 
         /// <summary>
-        /// Returns true even when InitDaltaFen fails. The collections then stay null and the
-        /// project info stays reset, so callers cannot use the result to detect a failed load.
+        /// Returns true after a good load and false when InitDaltaFen fails; the collections then
+        /// stay null and the project info stays reset.
         /// </summary>
         public bool LoadEVDAFENData(string daltaFenPath, string tempPath)
         {
@@ -50,8 +50,9 @@ namespace DALTAFEN
                 m_externalBillList = m_RWDaltaFen.ReadExternalBill();
                 m_partRuleNodeList = m_RWDaltaFen.ReadPartRuleLib();
                 m_modePartInfoList = m_RWDaltaFen.ReadModelPartInfo();
+                return true;
             }
-            return true;
+            return false;
         }
 
         // 保存项目信息

@@ -116,10 +116,11 @@ namespace DALTAFEN.Tests
             m_mgr.ProductType = "previous";
             List<ExternalBill> held = m_mgr.ExternalBills;
             held.Add(new ExternalBill());
-            Load("text.dfn");
+            Assert.False(Load("text.dfn"));
             Assert.Empty(held);
             Assert.True(m_mgr.SettingBills == null && m_mgr.ExternalBills == null && m_mgr.PartRuleNodes == null && m_mgr.ModelPartInfos == null);
             Assert.All(ProjectInfo(), Assert.Null);
+            Assert.False(Load("missing/a.dfn"));
         }
     }
 }
