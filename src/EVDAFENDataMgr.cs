@@ -13,7 +13,7 @@ namespace DALTAFEN
         private ProjectInfo m_projectInfo;
         private List<ExternalBill> m_externalBillList;
         private List<PartRuleNode> m_partRuleNodeList;
-        private List<ModelPartInfo> m_modePartInfoList;
+        private List<ModelPartInfo> m_modelPartInfoList;
         private Dictionary<string, List<SettingBill>> m_settingBillDic;
 
         public static EVDAFENDataMgr Instance
@@ -49,7 +49,7 @@ namespace DALTAFEN
                 m_settingBillDic = m_RWDaltaFen.ReadBillSetting();
                 m_externalBillList = m_RWDaltaFen.ReadExternalBill();
                 m_partRuleNodeList = m_RWDaltaFen.ReadPartRuleLib();
-                m_modePartInfoList = m_RWDaltaFen.ReadModelPartInfo();
+                m_modelPartInfoList = m_RWDaltaFen.ReadModelPartInfo();
                 return true;
             }
             return false;
@@ -84,7 +84,7 @@ namespace DALTAFEN
         public void SaveModelPartInfo()
         {
             // 保存到数据库
-            m_RWDaltaFen.WriteModelPartInfo(m_modePartInfoList);
+            m_RWDaltaFen.WriteModelPartInfo(m_modelPartInfoList);
         }
         #region 属性
         /// <summary>
@@ -165,11 +165,11 @@ namespace DALTAFEN
         {
             get
             {
-                return m_modePartInfoList;
+                return m_modelPartInfoList;
             }
             set
             {
-                m_modePartInfoList = value;
+                m_modelPartInfoList = value;
             }
         }
         public Dictionary<string, List<SettingBill>> SettingBills
@@ -207,10 +207,10 @@ namespace DALTAFEN
                 m_partRuleNodeList.Clear();
                 m_partRuleNodeList = null;
             }
-            if (m_modePartInfoList != null)
+            if (m_modelPartInfoList != null)
             {
-                m_modePartInfoList.Clear();
-                m_modePartInfoList = null;
+                m_modelPartInfoList.Clear();
+                m_modelPartInfoList = null;
             }
         }
     }
